@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
+using NorlaRen.Server.Cerberus;
 using NorlaRen.Server.Legacy.Cerberus;
 
 namespace NorlaRen.Server.Legacy
