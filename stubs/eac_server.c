@@ -6,15 +6,20 @@
  * - Each Create* returns a handle only for the interface version that the library passes.
  * - A registered client gets one queued update: authenticated locally, or banned when its player
  *   GUID was banned beforehand through Stub_BanPlayer, which only tests call.
+ * - Scout reports and Cerberus events are written, with every value they carry, to the log.
+ * - A client challenge is CHALLENGE_SIZE (32) fresh random bytes, as the library passes its buffers
+ *   with no length; a client's response passes only when it echoes the challenge byte for byte.
  */
 #include <stdarg.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <sys/random.h>
 
 #define TEXT_SIZE 256
 #define TOKEN_SIZE 1024
+#define CHALLENGE_SIZE 32
 
 /* The numbers of the library's LogLevel and ClientStatus. */
 enum { LOG_ERROR, LOG_WARNING, LOG_DEBUG };
@@ -87,6 +92,11 @@ static void say(const char *format, ...)
 static void copy_text(char *to, const char *from)
 {
     snprintf(to, TEXT_SIZE, "%s", from != NULL ? from : "");
+}
+
+static const char *text(const char *value)
+{
+    return value != NULL ? value : "";
 }
 
 static void *create(const char *version, const char *expected, size_t size)
@@ -285,4 +295,95 @@ void ClientAuth_Initialize(service *client_auth)
 void ClientAuth_Destroy(service *client_auth)
 {
     free(client_auth);
+}
+
+void Scout_SendPlayerReport(service *scout, const char *reported_player_guid, const char *reporting_player_guid,
+    uint32_t category, const char *description)
+{
+    if (scout != NULL)
+        say("SendPlayerReport: reported '%s', reporting '%s', category %u, description '%s'",
+            text(reported_player_guid), text(reporting_player_guid), category, text(description));
+}
+
+void Scout_SendKickReport(service *scout, const char *player_guid, const char *description, uint32_t category)
+{
+    if (scout != NULL)
+        say("SendKickReport: player '%s', description '%s', category %u", text(player_guid), text(description),
+            category);
+}
+
+void Scout_SendInvalidPlayerStateReport(service *scout, const char *player_guid, uint32_t category,
+    const char *report)
+{
+    if (scout != NULL)
+        say("SendInvalidPlayerStateReport: player '%s', category %u, report '%s'", text(player_guid), category,
+            text(report));
+}
+
+void ClientAuth_ServerGenerateChallenge(service *client_auth, uint8_t *challenge)
+{
+    if (client_auth == NULL || challenge == NULL)
+        return;
+    if (getrandom(challenge, CHALLENGE_SIZE, 0) != CHALLENGE_SIZE)
+        say("GenerateChallenge: no random bytes to be had");
+}
+
+int ClientAuth_ServerVerifyChallenge(service *client_auth, const uint8_t *server_challenge,
+    const uint8_t *client_response)
+{
+    int echoed = client_auth != NULL && server_challenge != NULL && client_response != NULL
+        && memcmp(server_challenge, client_response, CHALLENGE_SIZE) == 0;
+
+    say("VerifyChallenge: %s", echoed ? "the response echoes the challenge" : "refused");
+    return echoed;
+}
+
+void CerberusLegacy_LogGameRoundStart(cerberus *tracker, const char *map_name)
+{
+    if (tracker != NULL)
+        say("LogGameRoundStart: map '%s'", text(map_name));
+}
+
+void CerberusLegacy_LogPlayerDespawn(cerberus *tracker, const char *player_guid)
+{
+    if (tracker != NULL)
+        say("LogPlayerDespawn: player '%s'", text(player_guid));
+}
+
+void CerberusLegacy_LogPlayerTick(cerberus *tracker, const char *player_guid, float x, float y, float z,
+    float view_x, float view_y, float view_z, uint32_t flags)
+{
+    if (tracker != NULL)
+        say("LogPlayerTick: player '%s', position (%g, %g, %g), view angles (%g, %g, %g), flags %u",
+            text(player_guid), x, y, z, view_x, view_y, view_z, flags);
+}
+
+void CerberusLegacy_LogPlayerUseWeapon(cerberus *tracker, const char *player_guid, float x, float y, float z,
+    float view_x, float view_y, float view_z, uint32_t weapon_id)
+{
+    if (tracker != NULL)
+        say("LogPlayerUseWeapon: player '%s', position (%g, %g, %g), view angles (%g, %g, %g), weapon %u",
+            text(player_guid), x, y, z, view_x, view_y, view_z, weapon_id);
+}
+
+void CerberusLegacy_LogPlayerTakeDamage(cerberus *tracker, const char *victim_guid,
+    float victim_x, float victim_y, float victim_z, float victim_view_x, float victim_view_y, float victim_view_z,
+    const char *attacker_guid, float attacker_x, float attacker_y, float attacker_z,
+    float attacker_view_x, float attacker_view_y, float attacker_view_z,
+    uint32_t weapon_id, uint32_t hit_bone_id, uint32_t flags)
+{
+    if (tracker != NULL)
+        say("LogPlayerTakeDamage: victim '%s', position (%g, %g, %g), view angles (%g, %g, %g); "
+            "attacker '%s', position (%g, %g, %g), view angles (%g, %g, %g); weapon %u, bone %u, flags %u",
+            text(victim_guid), victim_x, victim_y, victim_z, victim_view_x, victim_view_y, victim_view_z,
+            text(attacker_guid), attacker_x, attacker_y, attacker_z, attacker_view_x, attacker_view_y,
+            attacker_view_z, weapon_id, hit_bone_id, flags);
+}
+
+void CerberusLegacy_SetEACServer(cerberus *tracker, const char *eac_server_name)
+{
+    if (tracker == NULL)
+        return;
+    copy_text(tracker->eac_server, eac_server_name);
+    say("Cerberus SetEACServer: '%s'", tracker->eac_server);
 }
