@@ -104,6 +104,12 @@ static void *create(const char *version, const char *expected, size_t size)
     return version != NULL && strcmp(version, expected) == 0 ? calloc(1, size) : NULL;
 }
 
+/* A Scout or ClientAuth handle does its work only once it is initialized. */
+static int ready(const service *handle)
+{
+    return handle != NULL && handle->initialized;
+}
+
 static const ban *find_ban(const char *player_guid)
 {
     const ban *b;
@@ -300,14 +306,14 @@ void ClientAuth_Destroy(service *client_auth)
 void Scout_SendPlayerReport(service *scout, const char *reported_player_guid, const char *reporting_player_guid,
     uint32_t category, const char *description)
 {
-    if (scout != NULL)
+    if (ready(scout))
         say("SendPlayerReport: reported '%s', reporting '%s', category %u, description '%s'",
             text(reported_player_guid), text(reporting_player_guid), category, text(description));
 }
 
 void Scout_SendKickReport(service *scout, const char *player_guid, const char *description, uint32_t category)
 {
-    if (scout != NULL)
+    if (ready(scout))
         say("SendKickReport: player '%s', description '%s', category %u", text(player_guid), text(description),
             category);
 }
@@ -315,14 +321,14 @@ void Scout_SendKickReport(service *scout, const char *player_guid, const char *d
 void Scout_SendInvalidPlayerStateReport(service *scout, const char *player_guid, uint32_t category,
     const char *report)
 {
-    if (scout != NULL)
+    if (ready(scout))
         say("SendInvalidPlayerStateReport: player '%s', category %u, report '%s'", text(player_guid), category,
             text(report));
 }
 
 void ClientAuth_ServerGenerateChallenge(service *client_auth, uint8_t *challenge)
 {
-    if (client_auth == NULL || challenge == NULL)
+    if (!ready(client_auth) || challenge == NULL)
         return;
     if (getrandom(challenge, CHALLENGE_SIZE, 0) != CHALLENGE_SIZE)
         say("GenerateChallenge: no random bytes to be had");
@@ -331,7 +337,7 @@ void ClientAuth_ServerGenerateChallenge(service *client_auth, uint8_t *challenge
 int ClientAuth_ServerVerifyChallenge(service *client_auth, const uint8_t *server_challenge,
     const uint8_t *client_response)
 {
-    int echoed = client_auth != NULL && server_challenge != NULL && client_response != NULL
+    int echoed = ready(client_auth) && server_challenge != NULL && client_response != NULL
         && memcmp(server_challenge, client_response, CHALLENGE_SIZE) == 0;
 
     say("VerifyChallenge: %s", echoed ? "the response echoes the challenge" : "refused");
