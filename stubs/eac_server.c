@@ -89,14 +89,14 @@ static void say(const char *format, ...)
     log_writer(LOG_DEBUG, text);
 }
 
-static void copy_text(char *to, const char *from)
-{
-    snprintf(to, TEXT_SIZE, "%s", from != NULL ? from : "");
-}
-
 static const char *text(const char *value)
 {
     return value != NULL ? value : "";
+}
+
+static void copy_text(char *to, const char *from)
+{
+    snprintf(to, TEXT_SIZE, "%s", text(from));
 }
 
 static void *create(const char *version, const char *expected, size_t size)
