@@ -101,33 +101,39 @@ namespace NorlaRen.Server
 
             // The shared builder is not thread-safe, so the mutex serializes formatting across
             // threads.
+            string builderStr;
             stringBuilderMutex.WaitOne();
-
-            if (!String.IsNullOrEmpty(TimestampFormat))
+            try
             {
-                stringBuilder.Append(DateTime.UtcNow.ToString(TimestampFormat));
-                stringBuilder.Append(' ');
-                // Prefix ends in a space by default, so output reads "[AC Server]  [Warning]
-                // message" with two spaces.
-                stringBuilder.Append(Log.Prefix);
-                stringBuilder.Append(" [");
-                stringBuilder.Append(logLevel);
-                stringBuilder.Append("] ");
-            }
-            else
-            {
-                stringBuilder.Append(Log.Prefix);
-                stringBuilder.Append(" [");
-                stringBuilder.Append(logLevel);
-                stringBuilder.Append("] ");
-            }
+                if (!String.IsNullOrEmpty(TimestampFormat))
+                {
+                    stringBuilder.Append(DateTime.UtcNow.ToString(TimestampFormat));
+                    stringBuilder.Append(' ');
+                    // Prefix ends in a space by default, so output reads "[AC Server]  [Warning]
+                    // message" with two spaces.
+                    stringBuilder.Append(Log.Prefix);
+                    stringBuilder.Append(" [");
+                    stringBuilder.Append(logLevel);
+                    stringBuilder.Append("] ");
+                }
+                else
+                {
+                    stringBuilder.Append(Log.Prefix);
+                    stringBuilder.Append(" [");
+                    stringBuilder.Append(logLevel);
+                    stringBuilder.Append("] ");
+                }
 
-            stringBuilder.Append(message);
-            string builderStr = stringBuilder.ToString();
-                
-            // Reset before release so the next caller starts from an empty builder.
-            stringBuilder.Length = 0;
-            stringBuilderMutex.ReleaseMutex();
+                stringBuilder.Append(message);
+                builderStr = stringBuilder.ToString();
+            }
+            finally
+            {
+                // Reset before release, also when formatting throws, so the next caller starts
+                // from an empty builder.
+                stringBuilder.Length = 0;
+                stringBuilderMutex.ReleaseMutex();
+            }
 
             // Called after the mutex is released, so a slow writer does not hold up formatting on
             // other threads.

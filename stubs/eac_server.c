@@ -4,6 +4,7 @@
  * writes what it does through the log callback that the game server set.
  *
  * - Each Create* returns a handle only for the interface version that the library passes.
+ * - Initialize fails for a missing or empty server name.
  * - A registered client gets one queued update: authenticated locally, or banned when its player
  *   GUID was banned beforehand through Stub_BanPlayer, which only tests call.
  * - Scout reports and Cerberus events are written, with every value they carry, to the log.
@@ -138,7 +139,7 @@ void *CreateGameServer(const char *version)
 
 int GameServerLegacy_Initialize(game_server *server, uint32_t register_timeout, const char *server_name)
 {
-    if (server == NULL)
+    if (server == NULL || text(server_name)[0] == '\0')
         return 0;
     copy_text(server->name, server_name);
     say("Initialize: server '%s', register timeout %u", server->name, register_timeout);

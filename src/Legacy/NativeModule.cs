@@ -52,7 +52,11 @@ namespace NorlaRen.Server.Legacy
             if (Instance == IntPtr.Zero)
             {
                 Instance = dotCreateGameServer(InterfaceVersion);
-                dotInitialize(Instance, 20, config.ServerName);
+                if (!dotInitialize(Instance, 20, config.ServerName))
+                {
+                    Unload();
+                    return false;
+                }
                 // The native side sends everything up to Debug. Filtering happens in OnLogEvent
                 // and Log.
                 dotSetLogCallback(Instance, onLogEvent, LogLevel.Debug);
@@ -70,7 +74,11 @@ namespace NorlaRen.Server.Legacy
                 if (Instance == IntPtr.Zero)
                 {
                     Instance = dotCreateGameServer(InterfaceVersion);
-                    dotInitializeWithGameID(Instance, (UInt32)GameID, 20, config.ServerName);
+                    if (!dotInitializeWithGameID(Instance, (UInt32)GameID, 20, config.ServerName))
+                    {
+                        Unload();
+                        return false;
+                    }
                     dotSetLogCallback(Instance, onLogEvent, LogLevel.Debug);
                 }
             }

@@ -1,3 +1,6 @@
+using System;
+using System.Threading;
+
 using NorlaRen.Server.Legacy;
 using Xunit;
 
@@ -17,6 +20,25 @@ namespace NorlaRen.Server.Tests
             Server.RegisterUser(Token("token-b"), "player-b");
 
             Assert.Empty(Logged);
+        }
+
+        [Fact]
+        public void InvalidTimestampFormatThrowsAndLeavesLogUsableOnOtherThreads()
+        {
+            Server.Dispose();
+            Log.Level = LogLevel.Error;
+            Log.TimestampFormat = "%";
+
+            var failure = Record.Exception(() => new NorlaRenServer(""));
+            Log.TimestampFormat = null;
+            Log.Level = LogLevel.Debug;
+
+            Assert.IsType<FormatException>(failure);
+            var other = new Thread(() => new NorlaRenServer("Other thread").Dispose()) { IsBackground = true };
+            other.Start();
+
+            Assert.True(other.Join(TimeSpan.FromSeconds(5)));
+            Assert.Equal("Test [Debug] Destroy: server 'Other thread'", Logged[^1]);
         }
     }
 }

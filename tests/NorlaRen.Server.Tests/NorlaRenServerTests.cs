@@ -78,5 +78,16 @@ namespace NorlaRen.Server.Tests
                 Assert.Empty(Poll(restarted));
             }
         }
+
+        [Fact]
+        public void StartFailsWhenTheModuleRejectsTheServerName()
+        {
+            Server.Dispose();
+
+            Assert.Throws<Exception>(() => new NorlaRenServer(""));
+
+            new NorlaRenServer("Restarted server").Dispose();
+            Assert.Equal("Test [Debug] Destroy: server 'Restarted server'", Logged[^1]);
+        }
     }
 }
