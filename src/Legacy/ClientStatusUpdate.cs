@@ -1,7 +1,5 @@
 using System;
 
-using NorlaRen.Server.Legacy.Protocol;
-
 namespace NorlaRen.Server.Legacy
 {
     public sealed class ClientStatusUpdate

@@ -1,8 +1,6 @@
 using System;
 
-using NorlaRen.Server.ClientAuth;
 using NorlaRen.Server.Legacy.Cerberus;
-using NorlaRen.Server.Scout;
 
 namespace NorlaRen.Server.Legacy
 {
