@@ -1,6 +1,7 @@
 using System;
 
 using NorlaRen.Server.Legacy.Cerberus;
+using NorlaRen.Server.Protocol;
 
 namespace NorlaRen.Server.Legacy
 {
@@ -105,7 +106,7 @@ namespace NorlaRen.Server.Legacy
                         playerGuid: new string(msg.PlayerGUID).TrimEnd('\0'),
                         ownerGuid: new string(msg.OwnerGUID).TrimEnd('\0')),
                     msg.Status,
-                    msg.TimeBanExpires == 0 ? (DateTime?)null : (DateTime)(new Server.Protocol.EpochTime(msg.TimeBanExpires)),
+                    msg.TimeBanExpires == 0 ? (DateTime?)null : new EpochTime(msg.TimeBanExpires),
                     new string(msg.Message).TrimEnd('\0')));
             }
         }
