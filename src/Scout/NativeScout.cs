@@ -91,7 +91,7 @@ namespace NorlaRen.Server.Scout
         [DllImport(DllFileName, EntryPoint = "Scout_SendKickReport")]
         private static extern void dotSendKickReport(
             IntPtr Instance,
-            [MarshalAs(UnmanagedType.LPStr)] string KickPlayerID,
+            [MarshalAs(UnmanagedType.LPStr)] string KickPlayerGUID,
             [MarshalAs(UnmanagedType.LPStr)] string KickDescription,
             uint KickCategoryID);
         
